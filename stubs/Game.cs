@@ -91,6 +91,9 @@ public class RainCycle
     // and the lightning boost follow it.
     internal float Storm => Mathf.InverseLerp(cycleLength, cycleLength + 2400, timer);
 
+    // How far the cycle has come, past 1 after its end: cold and the blizzard follow it.
+    internal float Progress => (float)timer / cycleLength;
+
     public void Update() => Hook.Run<object>(typeof(On.RainCycle.hook_Update), (RainCycle self) => { self.timer++; }, this);
 }
 
@@ -279,8 +282,7 @@ public class Creature : PhysicalObject
 {
     public float Hypothermia;
 
-    // Cold follows the cycle's progress.
-    public void HypothermiaUpdate() => Hook.Run<object>(typeof(On.Creature.hook_HypothermiaUpdate), (Creature self) => { self.Hypothermia = (float)self.room.world.rainCycle.timer / self.room.world.rainCycle.cycleLength; }, this);
+    public void HypothermiaUpdate() => Hook.Run<object>(typeof(On.Creature.hook_HypothermiaUpdate), (Creature self) => { self.Hypothermia = self.room.world.rainCycle.Progress; }, this);
 }
 
 public class AbstractCreature
@@ -306,8 +308,7 @@ namespace MoreSlugcats
         public Room room;
         public float intensity;
 
-        // The blizzard thickens with the cycle's progress.
-        public void CycleUpdate() => Hook.Run<object>(typeof(On.MoreSlugcats.BlizzardGraphics.hook_CycleUpdate), (BlizzardGraphics self) => { self.intensity = (float)self.room.world.rainCycle.timer / self.room.world.rainCycle.cycleLength; }, this);
+        public void CycleUpdate() => Hook.Run<object>(typeof(On.MoreSlugcats.BlizzardGraphics.hook_CycleUpdate), (BlizzardGraphics self) => { self.intensity = self.room.world.rainCycle.Progress; }, this);
     }
 }
 

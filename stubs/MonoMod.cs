@@ -20,7 +20,10 @@ namespace MonoMod.RuntimeDetour
 
         public static void Add(Delegate handler) => hooks[handler.GetType()] = (handler.Method, handler.Target);
 
-        public static void Remove(Delegate handler) => hooks.Remove(handler.GetType());
+        public static void Remove(Delegate handler)
+        {
+            if (hooks.TryGetValue(handler.GetType(), out var hook) && hook.method == handler.Method && hook.target == handler.Target) hooks.Remove(handler.GetType());
+        }
 
         // Runs body, or the hook on hooked with body handed on as orig, in the orig delegate type that
         // the hook's first parameter names.
