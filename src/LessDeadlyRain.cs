@@ -657,9 +657,17 @@ namespace LessDeadlyRain
                 {
                     // Never cap the flood below the room's own resting water level; otherwise the
                     // water would be pushed down from where the room places it.
-                    if (result < ((self.room.waterObject.originalWaterLevel) / self.room.PixelHeight))
+                    // In inverted water the level is mirrored like the flux line below.
+                    float restLevel = self.room.waterObject.originalWaterLevel / self.room.PixelHeight;
+
+                    if (ModManager.MSC && self.room.waterInverted)
                     {
-                        result = self.room.waterObject.originalWaterLevel / self.room.PixelHeight;
+                        restLevel = 1f - restLevel;
+                    }
+
+                    if (result < restLevel)
+                    {
+                        result = restLevel;
                     }
                 }
 

@@ -221,6 +221,8 @@ public class JobTests
         var inverted = RoomRain(LoadRoom("E", DangerType.Flood));
         inverted.room.waterInverted = true;
         Assert.Equal(667f, inverted.FloodLevel, 2);
+        inverted.room.waterObject = new Water { originalWaterLevel = 900f };
+        Assert.Equal(667f, inverted.FloodLevel, 2);
     }
 
     [Fact]
