@@ -201,14 +201,14 @@ namespace LessDeadlyRain
 
             // These flags are read before any option changes DangerType, so they describe the room
             // as the game loaded it.
-            bool rainsUnimpeded = false;
+            bool inside = false;
             bool blizzard = false;
             bool sandstorm = false;
             bool aerie = false;
 
             // Flood-only and no-danger rooms get the inside rain limits; all others get the
             // outside limits.
-            if (self.DangerType == DangerType.Flood || self.DangerType == DangerType.None) rainsUnimpeded = true;
+            if (self.DangerType == DangerType.Flood || self.DangerType == DangerType.None) inside = true;
             if (self.DangerType == DLCSharedEnums.RoomRainDangerType.Blizzard) blizzard = true;
             if (self.DangerType == Watcher.WatcherEnums.WatcherDangerType.Sandstorm) sandstorm = true;
 
@@ -255,12 +255,12 @@ namespace LessDeadlyRain
                     // Only the first load of each room name is recorded, so the stored intensities
                     // and inside flag stay those of that load until a new game starts.
                     if (!roomSettingsOrig.ContainsKey(name))
-                        roomSettingsOrig.Add(name, (self.RainIntensity, self.RumbleIntensity, rainsUnimpeded));
+                        roomSettingsOrig.Add(name, (self.RainIntensity, self.RumbleIntensity, inside));
                 }
 
                 if (options.rainMode.Value == "Survivable rain" || options.rainMode.Value == "Flux rain")
                 {
-                    if (rainsUnimpeded)
+                    if (inside)
                     {
                         checkRain = insideRainDanger;
                         checkRumble = insideRumbleDanger;
@@ -274,7 +274,7 @@ namespace LessDeadlyRain
 
                 if (options.rainMode.Value == "Harmless rain")
                 {
-                    if (rainsUnimpeded)
+                    if (inside)
                     {
                         checkRain = insideRainSafe;
                         checkRumble = insideRumbleSafe;
