@@ -204,7 +204,7 @@ namespace LessDeadlyRain
             bool inside = false;
             bool blizzard = false;
             bool sandstorm = false;
-            bool aerie = false;
+            bool invertedWater = false;
 
             // Flood-only and no-danger rooms get the inside rain limits; all others get the
             // outside limits.
@@ -212,8 +212,8 @@ namespace LessDeadlyRain
             if (self.DangerType == DLCSharedEnums.RoomRainDangerType.Blizzard) blizzard = true;
             if (self.DangerType == Watcher.WatcherEnums.WatcherDangerType.Sandstorm) sandstorm = true;
 
-            var aerieEffect = self.GetEffect(DLCSharedEnums.RoomEffectType.InvertedWater);
-            if (aerieEffect != null) aerie = true;
+            var invertedWaterEffect = self.GetEffect(DLCSharedEnums.RoomEffectType.InvertedWater);
+            if (invertedWaterEffect != null) invertedWater = true;
 
 
 
@@ -230,7 +230,7 @@ namespace LessDeadlyRain
             }
 
             // Rooms with inverted water keep their flooding.
-            if ((options.floodMode.Value == "No flooding" || (options.gatesNeverFlood.Value && name.StartsWith("gate_"))) && !aerie)
+            if ((options.floodMode.Value == "No flooding" || (options.gatesNeverFlood.Value && name.StartsWith("gate_"))) && !invertedWater)
             {
                 if (name != "ms_core")
                 {
