@@ -618,8 +618,8 @@ namespace LessDeadlyRain
             return result;
         }
 
-        public delegate float orig_OutsidePushAround2(RoomRain self);
-        public static float RoomRainOutsidePushAround_get(orig_OutsidePushAround2 orig, RoomRain self)
+        public delegate float orig_RoomRainOutsidePushAround(RoomRain self);
+        public static float RoomRainOutsidePushAround_get(orig_RoomRainOutsidePushAround orig, RoomRain self)
         {
             float result = orig(self);
 
