@@ -727,7 +727,7 @@ namespace LessDeadlyRain
 
             // 1 means far off and 0 means here. Early warning widens the window from 2400 to 6000
             // ticks, so the signal starts falling 2.5 times sooner.
-            return Mathf.InverseLerp(0f, 2400f * earlyMult, (float)self.TimeUntilRain);
+            return Mathf.InverseLerp(0f, 2400f * earlyMult, self.TimeUntilRain);
         }
 
         public delegate float orig_CycleEndIntensityBoost(Lightning self);
